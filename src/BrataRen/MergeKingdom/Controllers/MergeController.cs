@@ -196,5 +196,11 @@ namespace BrataRen.MergeKingdom.Controllers
 				Debug.Log("No free cells, will not spawn");
 			}
 		}
+
+		private DataProvider dataProvider;
+		private ObjectFactory factory;
+		private IsoTransform isoTransform;
+		private GridController gridController;
+		private PhoenixSpawnController phoenixSpawnController;
 	}
 }

@@ -1,0 +1,7 @@
+namespace BrataRen.Framework.Services.Database
+{
+	public interface IDataStore
+	{
+		int GetInt(string key, int defaultValue);
+	}
+}

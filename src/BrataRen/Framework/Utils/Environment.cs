@@ -1,0 +1,8 @@
+namespace BrataRen.Framework.Utils
+{
+	public enum Environment
+	{
+		Sandbox,
+		Production
+	}
+}
