@@ -62,8 +62,7 @@ namespace BrataRen.MergeKingdom.Controllers
 			{
 				for (int j = 0; j < columns; ++j)
 				{
-					// Arguments are row i, column j; the names j and i here only look swapped.
-					CreateCell(j, i);
+					CreateCell(i, j);
 				}
 			}
 		}
