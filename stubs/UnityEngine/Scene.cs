@@ -334,7 +334,7 @@ namespace UnityEngine
 		public static void Step()
 		{
 			var behaviours = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.behaviours).ToList();
-			foreach (var behaviour in behaviours.Where(b => !b.started))
+			foreach (var behaviour in behaviours.Where(b => b.enabled && !b.started))
 			{
 				behaviour.started = true;
 				Call(behaviour, "Start");

@@ -171,18 +171,11 @@ public class GameTests
 		var cell = grid.GetClosestEmptyCell(5, 1);
 		Assert.Equal(new[] { 4, 1 }, new[] { cell.row, cell.column });
 
-		for (int row = 0; row < 6; ++row)
+		for (cell = grid.GetClosestEmptyCell(0, 0); cell != null; cell = grid.GetClosestEmptyCell(0, 0))
 		{
-			for (int column = 0; column < 5; ++column)
-			{
-				if (grid.GetClosestEmptyCell(row, column) != null)
-				{
-					Place("tree", grid.GetClosestEmptyCell(row, column).row, grid.GetClosestEmptyCell(row, column).column);
-				}
-			}
+			Place("tree", cell.row, cell.column);
 		}
 		Assert.Equal(26, Items().Length);
-		Assert.Null(grid.GetClosestEmptyCell(0, 0));
 	}
 
 	[Fact]

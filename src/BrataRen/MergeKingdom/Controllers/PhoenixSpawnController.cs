@@ -41,11 +41,11 @@ namespace BrataRen.MergeKingdom.Controllers
 					return;
 				}
 
-				SpawnPheonix(mergeId, isoTransform.CartGridToIsoCellCenter(row, column, 1, 1), target);
+				SpawnPhoenix(mergeId, isoTransform.CartGridToIsoCellCenter(row, column, 1, 1), target);
 			}
 		}
 
-		private void SpawnPheonix(string mergeId, Vector3 startPos, Cell target)
+		private void SpawnPhoenix(string mergeId, Vector3 startPos, Cell target)
 		{
 			var entity = Pools.sharedInstance.game.CreateEntity()
 				.AddPhoenix(mergeId, phoenixData.moveSpeed)
