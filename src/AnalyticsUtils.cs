@@ -24,7 +24,7 @@ public static class AnalyticsUtils
 		SendEvent("ui", new Dictionary<string, string>{
 			{"type", type},
 			{"screen", screen}, 
-			{"ms_timestamp", System.DateTime.UtcNow.Ticks.ToString()}
+			{"ms_timestamp", System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString()}
 		});
 	}
 

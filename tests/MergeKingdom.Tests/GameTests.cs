@@ -176,6 +176,7 @@ public class GameTests
 			Place("tree", cell.row, cell.column);
 		}
 		Assert.Equal(26, Items().Length);
+		Assert.Null(grid.GetRandomEmptyCell());
 	}
 
 	[Fact]
@@ -186,6 +187,7 @@ public class GameTests
 		Drag(At(2, 2), At(3, 3));
 
 		Assert.Equal(new[] { "seed 3 3" }, Items());
+		Assert.Null(grid.GetCell(2, 2).occupant);
 		AssertNear(At(3, 3), Camera.main.WorldToScreenPoint(seed.view.view.transform.position));
 	}
 
@@ -200,6 +202,7 @@ public class GameTests
 		Drag(At(3, 0), At(0, 2));
 
 		Assert.Equal(new[] { "sapling 0 2", "seed 0 1" }, Items());
+		Assert.Null(grid.GetCell(1, 1).occupant);
 		Assert.Contains(Engine.Objects, o => o.name == "merge");
 	}
 
@@ -244,11 +247,13 @@ public class GameTests
 	}
 
 	[Fact]
-	public void DropOnADeadCellSnapsBack()
+	public void DropOnADeadCellOrOffTheBoardSnapsBack()
 	{
 		var seed = Place("seed", 4, 3);
 
 		Drag(At(4, 3), At(5, 3));
+		Drag(At(4, 3), At(6, 3));
+		Drag(At(4, 3), At(2, -3));
 
 		Assert.Equal(new[] { "seed 4 3" }, Items());
 		AssertNear(At(4, 3), Camera.main.WorldToScreenPoint(seed.view.view.transform.position));

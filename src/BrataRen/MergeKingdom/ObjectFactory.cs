@@ -65,10 +65,14 @@ namespace BrataRen.MergeKingdom
 		}
 
 		/// <summary>
-		/// Hides the view, which stays for whoever still holds it, and destroys the entity.
+		/// Hides the view, which stays for whoever still holds it, frees the entity's cell and destroys the entity.
 		/// </summary>
 		public void DestroyGameEntity(Entity entity)
 		{
+			if (entity.hasGrid && entity.grid.cell.occupant == entity)
+			{
+				entity.grid.cell.occupant = null;
+			}
 			entity.view.view.SetActive(false);
 			Pools.sharedInstance.game.DestroyEntity(entity);
 		}

@@ -49,8 +49,8 @@ namespace BrataRen.MergeKingdom.Controllers
                     var gridPos = isoTransform.GetCartesianGridCoordinatesAt(posWorld, true);
                     var targetCell = gridController.GetCell((int)gridPos.y, (int)gridPos.x);
 					
-					// Dropping on a dead cell returns the item to its own cell.
-					if(targetCell.IsDead())
+					// Dropping on a dead cell or off the grid returns the item to its own cell.
+					if(gridController.IsCellDead((int)gridPos.y, (int)gridPos.x))
 					{			
 						gridController.PositionEntity(dragged);
 					}

@@ -127,14 +127,12 @@ namespace BrataRen.MergeKingdom.Controllers
 
 		public bool IsValidRow(int row)
 		{
-			// Lets row equal rows, one past the last row; GetCell then finds no such cell and
-			// falls back to (0, 0).
-			return (row - 1) < rows && row >= 0; 
+			return row < rows && row >= 0; 
 		}
 
 		public bool IsValidColumn(int column)
 		{
-			return (column - 1) < columns && column >= 0;
+			return column < columns && column >= 0;
 		}
 
 		public Entity GetEntity(int row, int column)
@@ -165,6 +163,10 @@ namespace BrataRen.MergeKingdom.Controllers
 			if (!hasCollided)
 			{	
 				var gridCell = GetCell(row, column);
+				if (entity.grid.cell.occupant == entity)
+				{
+					entity.grid.cell.occupant = null;
+				}
 				entity.grid.cell = gridCell;
 				gridCell.occupant = entity;
 			}
@@ -177,7 +179,7 @@ namespace BrataRen.MergeKingdom.Controllers
 		
 		public bool PositionEntityAndPersist(Entity gridObject, int row, int column, Entity ignoreEntity=null)
 		{
-			bool hasCollided = PositionEntity(gridObject, row, column, ignoreEntity);
+			bool hasCollided = !PositionEntity(gridObject, row, column, ignoreEntity);
 			return !hasCollided;
 		}
 		
@@ -188,7 +190,7 @@ namespace BrataRen.MergeKingdom.Controllers
     		});
 			// Random.Range with ints excludes the upper bound, so any empty live cell can be
 			// chosen.
-			return cellList[Random.Range(0, cellList.Count)];
+			return cellList.Count > 0 ? cellList[Random.Range(0, cellList.Count)] : null;
 		}
 
 		public bool IsCellDead(int row, int col)
