@@ -168,7 +168,7 @@ namespace BrataRen.MergeKingdom.Controllers
 			}
 
 			// Spawn phoenix
-			phoenixSpawnController.SpawnPheonixForMerge(mergeId, row, column, quantity - 1, leftOvers);
+			phoenixSpawnController.SpawnPhoenixForMerge(mergeId, row, column, quantity - 1, leftOvers);
 
 		}
 

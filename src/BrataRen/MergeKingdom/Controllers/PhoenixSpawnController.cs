@@ -31,7 +31,7 @@ namespace BrataRen.MergeKingdom.Controllers
 		/// <summary>
 		/// One phoenix for each reward object while the board has a dead cell; leftovers send none.
 		/// </summary>
-		public void SpawnPheonixForMerge(string mergeId, int row, int column, int bonusObjects, int leftOvers)
+		public void SpawnPhoenixForMerge(string mergeId, int row, int column, int bonusObjects, int leftOvers)
 		{
 			for (int i = 0; i < 1 + bonusObjects; ++i)
 			{
