@@ -116,11 +116,11 @@ namespace BrataRen.MergeKingdom.Controllers
 
 					var viewport = new Vector3(xViewportCoord, yViewportCoord, 0);
 					Vector3 screenPos = Camera.main.ViewportToScreenPoint(viewport);
-					Vector3 st = Camera.main.ScreenToWorldPoint(screenPos);
+					Vector3 worldPos = Camera.main.ScreenToWorldPoint(screenPos);
 
-					st.z = 0;
+					worldPos.z = 0;
 
-					entity.view.view.transform.position = st;
+					entity.view.view.transform.position = worldPos;
 
 					var cloud = entity.view.view.transform.FindChild("Cloud");
 					cloud.gameObject.GetComponent<SpriteRenderer>().enabled = true; 

@@ -201,10 +201,10 @@ namespace BrataRen.MergeKingdom.Controllers
 
 		public Cell GetClosestDeadCell(int row, int col)
 		{
-			var newList = new List<Cell>(this.cells);
+			var sortedCells = new List<Cell>(this.cells);
 			// The sort reorders cells, so index i * columns + j below no longer follows row and
 			// column; the distance check reads each cell's own row and column.
-			newList.Sort((x, y) => x.deadHP.CompareTo(y.deadHP));
+			sortedCells.Sort((x, y) => x.deadHP.CompareTo(y.deadHP));
 
 			float minDistance = float.MaxValue;
 			Vector2 targetPosition = new Vector2(row, col);
@@ -213,7 +213,7 @@ namespace BrataRen.MergeKingdom.Controllers
 			{
 				for (int i = 0; i < rows; i++)
 				{
-					var cell = newList[i * columns + j];
+					var cell = sortedCells[i * columns + j];
 					
 					Vector2 cellPosition = new Vector2(cell.row, cell.column);
 					float distance = Vector2.Distance(targetPosition, cellPosition);
