@@ -179,8 +179,7 @@ namespace BrataRen.MergeKingdom.Controllers
 		
 		public bool PositionEntityAndPersist(Entity gridObject, int row, int column, Entity ignoreEntity=null)
 		{
-			bool hasCollided = !PositionEntity(gridObject, row, column, ignoreEntity);
-			return !hasCollided;
+			return PositionEntity(gridObject, row, column, ignoreEntity);
 		}
 		
 		public Cell GetRandomEmptyCell()
